@@ -39,17 +39,17 @@ public class LevelMenu : MonoBehaviour
 			
 			if(GUI.Button(new Rect(startOffsetX, (screenRect.height / 2.0f) - (exitBtBgTex.height / 2), exitBtBgTex.width, exitBtBgTex.height), string.Empty, GUI.skin.GetStyle(exitStyleName)))
 			{
-				
+				Application.LoadLevel(backScene);
 			}
 			
 			if(GUI.Button(new Rect(startOffsetX + exitBtBgTex.width + marginX, (screenRect.height / 2.0f) - (repeatBtBgTex.height / 2), repeatBtBgTex.width, repeatBtBgTex.height), string.Empty, GUI.skin.GetStyle(repeatStyleName)))
 			{
-				
+				Application.LoadLevel(Application.loadedLevel);
 			}
 			
 			if(GUI.Button(new Rect(startOffsetX + exitBtBgTex.width + repeatBtBgTex.width + marginX * 2.0f, (screenRect.height / 2.0f) - (nextBtBgTex.height / 2), nextBtBgTex.width, nextBtBgTex.height), string.Empty, GUI.skin.GetStyle(nextStyleName)))
 			{
-				
+				Application.LoadLevel(nextScene);
 			}
 		GUI.EndGroup();
 	}

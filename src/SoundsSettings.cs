@@ -41,7 +41,7 @@ public class SoundsSettings
 
     public void Initialize()
     {
-        string path = UnityEngine.Application.persistentDataPath + "\\" + filename;
+        string path = UnityEngine.Application.persistentDataPath + "/" + filename;
         if (System.IO.File.Exists(path))
         {
             bool success;
@@ -61,6 +61,6 @@ public class SoundsSettings
 
     public void DeInitialize()
     {
-        LanreTec.Archiver.SaveXml(volume, UnityEngine.Application.persistentDataPath + "\\" + filename);
+        LanreTec.Archiver.SaveXml(volume, UnityEngine.Application.persistentDataPath + "/" + filename);
     }
 }
