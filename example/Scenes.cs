@@ -227,7 +227,7 @@ public static class Scenes
         AddSprite(arrow, camera, 1, -2);
         modifier.rotationArrow = EngineHost.Prefab(arrow);
         modifier.sweetband = band;
-        Item("Plank", items.transform, camera, 7, -2.5f);
+        Item("Plank", items.transform, camera, 6.5f, 0);
 
         Sweetband sweetband = band.AddComponent<Sweetband>();
         ItemDefLinks box = ItemKind("Box", band, camera), plank = ItemKind("Plank", band, camera);
