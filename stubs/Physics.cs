@@ -8,22 +8,20 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force, Impulse, VelocityChange }
+    /// <summary>With every mass 1, both modes change the velocity by the force.</summary>
+    public enum ForceMode { Impulse, VelocityChange }
 
     public class Rigidbody : Component
     {
         public Vector3 velocity;
         public bool isKinematic;
         public bool useGravity = true;
-        public float mass = 1f;
 
         /// <summary>No effect on a kinematic body.</summary>
         public void AddForce(Vector3 force, ForceMode mode)
         {
             if (isKinematic) return;
-            if (mode == ForceMode.Force) velocity += force * (Time.deltaTime / mass);
-            else if (mode == ForceMode.Impulse) velocity += force / mass;
-            else velocity += force;
+            velocity += force;
         }
     }
 
@@ -229,7 +227,6 @@ namespace UnityEngine
     /// <summary>Orthographic only: orthographicSize is half the view's height in world units.</summary>
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5f;
         public int cullingMask = -1;
 
