@@ -176,13 +176,19 @@ namespace UnityEngine
             building++;
             try { scenes[index].Value(); }
             finally { building--; }
-            List<GameObject> built = objects.Skip(first).ToList();
-            foreach (GameObject go in built) go.live = true;
-            foreach (GameObject go in built)
+            WakeFrom(first);
+            foreach (MonoBehaviour mb in Behaviours()) Call(mb, "OnLevelWasLoaded", index);
+        }
+
+        /// <summary>Makes every object registered since index first live, then wakes their scripts in order.</summary>
+        static void WakeFrom(int first)
+        {
+            List<GameObject> made = objects.Skip(first).ToList();
+            foreach (GameObject go in made) go.live = true;
+            foreach (GameObject go in made)
             {
                 foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>().ToArray()) Wake(mb, false);
             }
-            foreach (MonoBehaviour mb in Behaviours()) Call(mb, "OnLevelWasLoaded", index);
         }
 
         internal static void Register(GameObject go)
@@ -328,6 +334,7 @@ namespace UnityEngine
         internal static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)
         {
             Dictionary<Object, Object> map = new Dictionary<Object, Object>();
+            int first = objects.Count;
             GameObject clone = CloneTree(original, map);
             clone.name = original.name + "(Clone)";
             foreach (KeyValuePair<Object, Object> pair in map.Where(p => p.Key is Component && !(p.Key is Transform)).ToList())
@@ -340,7 +347,7 @@ namespace UnityEngine
             }
             clone.transform.position = position;
             clone.transform.rotation = rotation;
-            WakeTree(clone);
+            WakeFrom(first);
             return clone;
         }
 
@@ -375,13 +382,6 @@ namespace UnityEngine
                 copy.transform.localScale = child.localScale;
             }
             return go;
-        }
-
-        static void WakeTree(GameObject go)
-        {
-            go.live = building == 0;
-            foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>().ToArray()) Wake(mb, false);
-            foreach (Transform child in go.transform.children.ToArray()) WakeTree(child.gameObject);
         }
 
         static object CopyValue(object value, Dictionary<Object, Object> map)
