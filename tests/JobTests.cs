@@ -309,11 +309,7 @@ public class JobTests
         AInput input = Play.Find<AInput>();
         int clicks = 0, hits = 0;
         input.OnClick += () => clicks++;
-        GameObject holder = new GameObject("Raycasts") { active = false };
-        RaycastManager raycasts = holder.AddComponent<RaycastManager>();
-        raycasts.input = input;
-        raycasts.view = Camera.main;
-        holder.active = true;
+        RaycastManager raycasts = Play.AddRaycastManager(input);
         raycasts.AddRaycastHit(Play.Named("Plank").collider, (ref RaycastHit hit) => hits++);
         Play.Click(725, 330);
         Assert.Equal(1, clicks);

@@ -61,8 +61,14 @@ static class Play
         return EngineHost.DrawList.FirstOrDefault(l => l.StartsWith(start));
     }
 
-    public static object Field(object target, string name)
+    /// <summary>A RaycastManager on a new object, its fields set before it wakes, as a scene's would be.</summary>
+    public static RaycastManager AddRaycastManager(AInput input)
     {
-        return target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(target);
+        GameObject holder = new GameObject("Raycasts") { active = false };
+        RaycastManager raycasts = holder.AddComponent<RaycastManager>();
+        raycasts.input = input;
+        raycasts.view = Camera.main;
+        holder.active = true;
+        return raycasts;
     }
 }

@@ -176,11 +176,7 @@ public class RuleTests
     public void RaycastManagerCallsEachFrameAndDuringClickEntriesUntilRemoved()
     {
         Play.Start(2);
-        GameObject holder = new GameObject("Raycasts") { active = false };
-        RaycastManager raycasts = holder.AddComponent<RaycastManager>();
-        raycasts.input = Play.Find<AInput>();
-        raycasts.view = Camera.main;
-        holder.active = true;
+        RaycastManager raycasts = Play.AddRaycastManager(Play.Find<AInput>());
         Collider plank = Play.Named("Plank").collider;
         int frames = 0, held = 0;
         RaycastManager.OnRaycastHitHandler eachFrame = (ref RaycastHit hit) => frames++;
