@@ -175,7 +175,8 @@ public class JobTests
     {
         Play.Start(2);
         Play.Click(48, 48);
-        Play.Wait(660);
+        for (int frame = 0; frame < 660 && !Play.Log.Contains("House reached"); frame++)
+            Play.Wait(1);
         string log = Play.Log;
         int[] steps = new[] { "Collected: Apple", "Collected: Key", "Approved: Door", "COllision with : Player", "House reached" }.Select(s => log.IndexOf(s)).ToArray();
         Assert.DoesNotContain(-1, steps);
@@ -252,8 +253,10 @@ public class JobTests
         Play.Click(262, 300);
         Assert.Equal("LevelChoice", Application.loadedLevelName);
         Play.Start(6);
+        LevelMenu menu = Play.Find<LevelMenu>();
         Play.Click(400, 300);
         Assert.Equal("End", Application.loadedLevelName);
+        Assert.NotSame(menu, Play.Find<LevelMenu>());
         Play.Click(538, 300);
         Assert.Equal("Credits", Application.loadedLevelName);
     }

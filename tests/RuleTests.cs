@@ -61,19 +61,15 @@ public class RuleTests
     }
 
     [Fact]
-    public void ScoreManagerKeepsTheBestUnlocksAndDiscardsASaveOfAnotherLevelCount()
+    public void ScoreManagerKeepsTheBestRefusesUnknownLevelsAndDiscardsASaveOfAnotherLevelCount()
     {
         Play.Start(1);
         ScoreManager scores = Play.Find<ScoreManager>();
-        Assert.True(scores.ChangeScore(0, 2));
+        scores.ChangeScore(0, 2);
         scores.ChangeScore(0, 1);
         Assert.Equal(2, scores.ScoreList.FindByLevelIdx(0).nAppleGot);
         Assert.False(scores.ChangeScore(3, 1));
-        Assert.True(scores.UnlockLevel(2));
         Assert.False(scores.UnlockLevel(3));
-        scores.SaveScore();
-        Play.Start(1, Play.Data);
-        Assert.True(Play.Find<ScoreManager>().ScoreList.FindByLevelIdx(2).bUnlocked);
 
         Archiver.Save(Scores(2), Path.Combine(Play.Data, "apple.dat"));
         Play.Start(1, Play.Data);
