@@ -227,7 +227,7 @@ namespace UnityEngine
             }
             Component comp = (Component)o;
             MonoBehaviour mb = comp as MonoBehaviour;
-            if (mb != null && mb.awoken && mb.enabled && comp.gameObject.active && comp.gameObject.live) Call(mb, "OnDisable");
+            if (mb != null && mb.awoken && Active(mb)) Call(mb, "OnDisable");
             comp.gameObject.components.Remove(comp);
             comp.destroyed = true;
         }
@@ -238,14 +238,17 @@ namespace UnityEngine
             return objects.Where(g => g.live).SelectMany(g => g.components).OfType<MonoBehaviour>().ToList();
         }
 
-        static bool Runs(MonoBehaviour mb)
+        /// <summary>Enabled, not destroyed, on an active object of the scene.</summary>
+        static bool Active(MonoBehaviour mb)
         {
-            return mb.started && mb.enabled && !mb.destroyed && mb.gameObject.active && mb.gameObject.live;
+            return mb.enabled && !mb.destroyed && mb.gameObject.active && mb.gameObject.live;
         }
+
+        static bool Runs(MonoBehaviour mb) { return mb.started && Active(mb); }
 
         static void StartIfDue(MonoBehaviour mb)
         {
-            if (mb.started || !mb.awoken || !mb.enabled || mb.destroyed || !mb.gameObject.active || !mb.gameObject.live) return;
+            if (mb.started || !mb.awoken || !Active(mb)) return;
             mb.started = true;
             Call(mb, "Start");
         }
