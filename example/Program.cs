@@ -15,11 +15,7 @@ public static class Program
     {
         string data = args.Length > 0 ? args[0]
             : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "ApplePuzzle");
-        EngineHost.SetScreen(800, 600);
-        EngineHost.SetDataPath(data);
-        Scenes.Register();
-        EngineHost.Start(0);
-        EngineHost.Frame();
+        Boot(data, 0);
         float x = 0, y = 0;
         bool held = false;
         string line;
@@ -52,7 +48,17 @@ public static class Program
         EngineHost.Quit();
     }
 
-    static void Step(float x, float y, bool pressed)
+    /// <summary>The player's start: screen, data folder and scenes, then the scene is loaded and a frame runs.</summary>
+    public static void Boot(string data, int scene)
+    {
+        EngineHost.SetScreen(800, 600);
+        EngineHost.SetDataPath(data);
+        Scenes.Register();
+        EngineHost.Start(scene);
+        EngineHost.Frame();
+    }
+
+    public static void Step(float x, float y, bool pressed)
     {
         EngineHost.SetMouse(x, y, pressed);
         EngineHost.Frame();

@@ -6,7 +6,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>Plays the example's scenes as its host does, from a fresh engine and data folder.</summary>
+/// <summary>Plays the example's scenes through its own start and steps, from a fresh engine and data folder.</summary>
 static class Play
 {
     public static string Data { get; private set; }
@@ -17,16 +17,12 @@ static class Play
         EngineHost.Reset();
         SoundsSettings.Instance = null;
         Data = data ?? Directory.CreateTempSubdirectory().FullName;
-        EngineHost.SetDataPath(Data);
-        Scenes.Register();
         log = new StringWriter();
         Console.SetOut(log);
-        EngineHost.Start(scene);
-        EngineHost.Frame();
+        Program.Boot(Data, scene);
     }
 
     public static string Log { get { return log.ToString(); } }
-    public static string Screen { get { return string.Join("\n", EngineHost.DrawList); } }
 
     public static void Click(float x, float y)
     {
@@ -34,16 +30,10 @@ static class Play
         Release();
     }
 
-    public static void Press(float x, float y) { Step(x, y, true); }
-    public static void Move(float x, float y) { Step(x, y, Input.GetMouseButton(0)); }
-    public static void Release() { Step(Input.mousePosition.x, UnityEngine.Screen.height - Input.mousePosition.y, false); }
+    public static void Press(float x, float y) { Program.Step(x, y, true); }
+    public static void Move(float x, float y) { Program.Step(x, y, Input.GetMouseButton(0)); }
+    public static void Release() { Program.Step(Input.mousePosition.x, UnityEngine.Screen.height - Input.mousePosition.y, false); }
     public static void Wait(int frames) { EngineHost.Frames(frames); }
-
-    static void Step(float x, float y, bool pressed)
-    {
-        EngineHost.SetMouse(x, y, pressed);
-        EngineHost.Frame();
-    }
 
     public static T Find<T>() where T : UnityEngine.Object
     {
