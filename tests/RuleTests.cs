@@ -41,6 +41,8 @@ public class RuleTests
         Assert.Null(Archiver.Load<ScoreManager.Datas>(path, out ok, out error));
         Assert.False(ok);
         Assert.Contains("Type not allowed", error);
+        Assert.Null(Archiver.Load<System.Version>(path, out ok, out error));
+        Assert.Contains("Type not allowed", error);
     }
 
     [Fact]

@@ -4,7 +4,8 @@
  * that discards those flags. Any exception while reading or writing is caught and turned into ok
  * false with its message. Binary loading installs a binder that resolves each type named in the
  * stream. The binder accepts a type only if IsAllowed passes it, and the assembly it accepts is
- * the one that declares the requested type.
+ * the one that declares the requested type, unless that is the core library, which it never
+ * accepts whole.
  */
 using System;
 using System.Collections.Generic;
@@ -86,12 +87,15 @@ namespace LanreTec
                     file = new System.IO.FileStream(filePath, System.IO.FileMode.Open);
                 }
 
-                System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bf = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+                using (file)
+                {
+                    System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bf = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
 
-                bf.Serialize(file, data);
+                    bf.Serialize(file, data);
 
-                file.Flush();
-                file.Close();
+                    file.Flush();
+                    file.Close();
+                }
             }
             catch(Exception ex)
             {
@@ -118,20 +122,22 @@ namespace LanreTec
             {
 	            if (System.IO.File.Exists(filePath))
 	            {
-		            System.IO.Stream file = new System.IO.FileStream(filePath, System.IO.FileMode.Open);
+		            using (System.IO.Stream file = new System.IO.FileStream(filePath, System.IO.FileMode.Open))
+		            {
+		                System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bf = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+		                // The accepted assembly is the one declaring T, so types from the same
+		                // assembly as the saved class can load; a T of the core library accepts none of
+		                // its other types.
+		                bf.Binder = new RestrictedBinder(typeof(T).Assembly == typeof(object).Assembly ? null : typeof(T).Assembly);
 
-	                System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bf = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
-	                // The accepted assembly is the one declaring T, so types from the same
-	                // assembly as the saved class can load.
-	                bf.Binder = new RestrictedBinder(typeof(T).Assembly);
+		                // The cast throws when the file holds another type, which also ends in ok
+		                // false.
+		                result = (T)bf.Deserialize(file);
 
-	                // The cast throws when the file holds another type, which also ends in ok
-	                // false.
-	                result = (T)bf.Deserialize(file);
+	       	            file.Close();
 
-       	            file.Close();
-
-	                return result;
+		                return result;
+		            }
 	            }               
             }
             catch (Exception ex)
@@ -158,9 +164,11 @@ namespace LanreTec
             {
                 System.Xml.Serialization.XmlSerializer xs = new System.Xml.Serialization.XmlSerializer(typeof(T));
                 // StreamWriter replaces any existing file contents.
-                System.IO.TextWriter tw = new System.IO.StreamWriter(filePath);
-                xs.Serialize(tw, data);
-                tw.Close();                
+                using (System.IO.TextWriter tw = new System.IO.StreamWriter(filePath))
+                {
+                    xs.Serialize(tw, data);
+                    tw.Close();
+                }
             }
             catch(Exception ex)
             {
@@ -185,15 +193,19 @@ namespace LanreTec
                 if (System.IO.File.Exists(filePath))
                 {
                     System.Xml.Serialization.XmlSerializer xs = new System.Xml.Serialization.XmlSerializer(typeof(T));
-                    System.IO.TextReader reader = new System.IO.StreamReader(filePath);
-                    System.Xml.XmlReaderSettings settings = new System.Xml.XmlReaderSettings();
-                    // With no resolver, the reader fetches nothing that the document refers to
-                    // outside itself.
-                    settings.XmlResolver = null;
-                    System.Xml.XmlReader xmlReader = System.Xml.XmlReader.Create(reader, settings);
-                    T res = (T)xs.Deserialize(xmlReader);
-                    reader.Close();
-                    return res;
+                    using (System.IO.TextReader reader = new System.IO.StreamReader(filePath))
+                    {
+                        System.Xml.XmlReaderSettings settings = new System.Xml.XmlReaderSettings();
+                        // With no resolver, the reader fetches nothing that the document refers to
+                        // outside itself.
+                        settings.XmlResolver = null;
+                        using (System.Xml.XmlReader xmlReader = System.Xml.XmlReader.Create(reader, settings))
+                        {
+                            T res = (T)xs.Deserialize(xmlReader);
+                            reader.Close();
+                            return res;
+                        }
+                    }
                 }
             }
             catch(Exception ex)
