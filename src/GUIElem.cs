@@ -181,13 +181,13 @@ public class GUIElem {
         {
             if (min.x.useTextureLimit)
             {
-                // A texture limit is the texture's pixel size over the screen size: a 64-pixel
-                // texture on an 800-pixel screen gives 0.08.
-                vSize.x = Mathf.Max(vSize.x, (float)texture.width / (float)Screen.width);
+                // A texture limit is the texture's pixel size over the parent's size (the screen's
+                // without a parent): a 64-pixel texture on an 800-pixel screen gives 0.08.
+                vSize.x = Mathf.Max(vSize.x, (float)texture.width / GetParentWidth());
             }
             else
             {
-                vSize.x = Mathf.Max(vSize.x, min.x.pixelLimitValue / Screen.width);
+                vSize.x = Mathf.Max(vSize.x, min.x.pixelLimitValue / GetParentWidth());
             }
             if (keepRatio)
             {
@@ -199,11 +199,11 @@ public class GUIElem {
         {
             if (min.y.useTextureLimit)
             {
-                vSize.y = Mathf.Max(vSize.y, (float)texture.height / (float)Screen.height);
+                vSize.y = Mathf.Max(vSize.y, (float)texture.height / GetParentHeight());
             }
             else
             {
-                vSize.y = Mathf.Max(vSize.y, min.y.pixelLimitValue / Screen.height);
+                vSize.y = Mathf.Max(vSize.y, min.y.pixelLimitValue / GetParentHeight());
             }
             if (keepRatio)
             {
@@ -217,11 +217,11 @@ public class GUIElem {
         {
             if (max.x.useTextureLimit)
             {
-                vSize.x = Mathf.Min(vSize.x, (float)texture.width / (float)Screen.width);
+                vSize.x = Mathf.Min(vSize.x, (float)texture.width / GetParentWidth());
             }
             else
             {
-                vSize.x = Mathf.Min(vSize.x, max.x.pixelLimitValue / Screen.width);
+                vSize.x = Mathf.Min(vSize.x, max.x.pixelLimitValue / GetParentWidth());
             }
             if (keepRatio)
             {
@@ -232,11 +232,11 @@ public class GUIElem {
         {
             if (max.y.useTextureLimit)
             {
-                vSize.y = Mathf.Min(vSize.y, (float)texture.height / (float)Screen.height);
+                vSize.y = Mathf.Min(vSize.y, (float)texture.height / GetParentHeight());
             }
             else
             {
-                vSize.y = Mathf.Min(vSize.y, max.y.pixelLimitValue / Screen.height);
+                vSize.y = Mathf.Min(vSize.y, max.y.pixelLimitValue / GetParentHeight());
             }
             if (keepRatio)
             {

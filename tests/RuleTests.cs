@@ -247,6 +247,9 @@ public class RuleTests
         GUIElem child = Elem(0.5f, 0.5f, null, GUIElem.RatioType.Width, false);
         child.Parent = corner;
         Assert.Equal("(680, 510, 80, 60)", child.GetGUIRect().ToString());
+        child.max.x.useLimit = true;
+        child.max.x.pixelLimitValue = 40;
+        Assert.Equal(40f, child.GetGUIRect().width, 3);
     }
 
     [Fact]
