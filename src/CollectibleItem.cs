@@ -3,10 +3,11 @@ using UnityEngine;
 public class CollectibleItem : MonoBehaviour, IResettableItem {
 
 	public bool catched;
+	private Vector3 startScale;
 
 	// Use this for initialization
 	void Start () {
-	
+		startScale = transform.localScale;
 	}
 	
 	// Update is called once per frame
@@ -44,7 +45,7 @@ public class CollectibleItem : MonoBehaviour, IResettableItem {
 
 
 		this.collider.enabled = true;
-	
+		transform.localScale = startScale;
 	}
 
 	#endregion

@@ -153,6 +153,8 @@ public class JobTests
         Play.Start(2);
         GameObject player = Play.Named("Player"), apple = Play.Named("Apple"), plank = Play.Named("Plank");
         Vector3 start = player.transform.position;
+        // The apple's own reset must give back the scale its collection took.
+        UnityEngine.Object.Destroy(apple.GetComponent<ItemGameCtrl>());
         Play.Click(48, 48);
         Assert.NotNull(Play.Drawn("Button StopButton"));
         Assert.Null(Play.Drawn("DrawTexture SweetbandBackground"));
