@@ -122,8 +122,8 @@ public class Sweetband : MonoBehaviour {
         if (_scrollCtrl != null && _scrollCtrl.isScrolling)
         {
             float diff = _scrollCtrl.yScroll;
-            var mouseZone = new Rect(contentArea.xMin + sweetbandArea.xMin, contentArea.yMin + sweetbandArea.yMin, contentArea.xMax + sweetbandArea.xMax, contentArea.yMax + sweetbandArea.yMax);
-            if (mouseZone.Contains(Input.mousePosition))
+            var mouseZone = new Rect(contentArea.xMin + sweetbandArea.xMin, contentArea.yMin + sweetbandArea.yMin, contentArea.width, contentArea.height);
+            if (mouseZone.Contains(new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y)))
             {
                 panelContentElemList.y -= diff;
             }
@@ -161,12 +161,12 @@ public class Sweetband : MonoBehaviour {
     public bool IsInSweetband(Vector3 worldPos)
     {
         Vector3 screenPos = Camera.main.WorldToScreenPoint(worldPos);
-        return sweetbandArea.Contains(screenPos);
+        return sweetbandArea.Contains(new Vector2(screenPos.x, Screen.height - screenPos.y));
     }
 
     public bool IsMouseInSweetband()
     {
-        return sweetbandArea.Contains(Input.mousePosition);
+        return sweetbandArea.Contains(new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y));
     }
 
     #endregion public
@@ -188,7 +188,7 @@ public class Sweetband : MonoBehaviour {
     }
     void HandleCloseOnClick()
     {
-        if(autoCloseOnMouseOutsideClick && isUnfold && Input.GetMouseButtonDown(0) && !sweetbandArea.Contains(Input.mousePosition))
+        if(autoCloseOnMouseOutsideClick && isUnfold && Input.GetMouseButtonDown(0) && !sweetbandArea.Contains(new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y)))
         {
             CloseSweetband();
         }
@@ -312,7 +312,7 @@ public class Sweetband : MonoBehaviour {
 
         if (panelContentElemList.width == 0)
         {
-            panelContentElemList = new Rect(0, 0, contentArea.width, contentArea.width * 4);
+            panelContentElemList = new Rect(0, 0, contentArea.width, contentArea.width * Mathf.Max(4, itemsToPlaceIndexed.Count));
         }
 
         float bandWidth = panelContentElemList.width;

@@ -99,6 +99,34 @@ public class JobTests
         Play.Wait(10);
         Play.Click(700, 80);
         Assert.Equal(2, UnityEngine.Object.FindSceneObjectsOfType(typeof(GameObject)).Count(g => g.name == "Box(Clone)"));
+
+        // Five kinds in a band shorter than the screen: a click inside keeps it open, the fifth
+        // scrolls into view, and a press on a button places nothing while the pointer is on the band.
+        Play.Start(2);
+        Sweetband band = Play.Find<Sweetband>();
+        foreach (string name in new[] { "Third", "Fourth", "Fifth" })
+        {
+            ItemDefLinks kind = new GameObject(name).AddComponent<ItemDefLinks>();
+            kind.inGameName = name;
+            kind.btTextureOn = kind.btTextureOut = band.itemToPlace[2].btTextureOn;
+            band.itemToPlace = band.itemToPlace.Concat(new[] { kind }).ToArray();
+        }
+        UnityEngine.Object.Instantiate(band.gameObject, band.transform.position, Quaternion.identity);
+        band.gameObject.active = false;
+        EngineHost.SetScreen(800, 900);
+        Play.Click(780, 300);
+        Play.Wait(10);
+        Play.Click(700, 160);
+        Play.Wait(10);
+        Assert.NotNull(Play.Drawn("DrawTexture SweetbandBackground (600,"));
+        Play.Press(700, 500);
+        Play.Move(700, 200);
+        Play.Release();
+        Play.Wait(1);
+        Assert.NotNull(Play.Drawn("Label SweetbandContentText (650, 571.25, 150, 112.5) \"Fifth\""));
+        Play.Press(700, 60);
+        Play.Wait(1);
+        Assert.Null(Play.Named("Plank(Clone)"));
     }
 
     [Fact]
