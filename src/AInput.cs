@@ -110,9 +110,9 @@ public class AInput : MonoBehaviour
             if(OnMainButtonPressed != null) OnMainButtonPressed();
         }
         // Release edge, raised after OnClick within the same frame.
-        if(wasClicked && !MainClickState && OnMainButtonReleased != null)
+        if(wasClicked && !MainClickState)
         {
-            OnMainButtonReleased();
+            if(OnMainButtonReleased != null) OnMainButtonReleased();
             FirstMousePositionAvailable = false;
         }
     }

@@ -5,7 +5,7 @@ using UnityEngine;
 
 public static class Vector3Helper
 {
-    private static Vector2 ToVector2D(this Vector3 v)
+    public static Vector2 ToVector2D(this Vector3 v)
     {
         return new Vector2(v.x, v.y);
     }
