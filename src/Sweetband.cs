@@ -188,7 +188,7 @@ public class Sweetband : MonoBehaviour {
     }
     void HandleCloseOnClick()
     {
-        if(autoCloseOnMouseOutsideClick && isUnfold && Input.GetMouseButtonDown(0) && !sweetbandArea.Contains(new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y)))
+        if(autoCloseOnMouseOutsideClick && isUnfold && Input.GetMouseButtonDown(0) && !IsMouseInSweetband())
         {
             CloseSweetband();
         }
