@@ -140,7 +140,7 @@ public class ScoreManager : MonoBehaviour {
     /// Every object tagged Apple in the scene, gathered once in Start, so apples created later are
     /// not shown by the counter.
     /// </summary>
-    GameObject[] appelsList;
+    GameObject[] applesList;
 
     void Awake()
     {
@@ -167,7 +167,7 @@ public class ScoreManager : MonoBehaviour {
 
     void Start()
     {
-        appelsList = GameObject.FindGameObjectsWithTag("Apple");
+        applesList = GameObject.FindGameObjectsWithTag("Apple");
 
         if (player != null)
         {
@@ -265,7 +265,7 @@ public class ScoreManager : MonoBehaviour {
         // Shifts right one slot per caught apple, a slot being the apple width plus vAppleSpace
         // widths; width 32, vAppleSpace 0.25 and two caught give x + 80, the slot of the next
         // empty icon.
-        rectApple.x += (vAppleSpace + 1) * rectApple.width * appelsList.Count(n => n.GetComponent<CollectibleItem>().catched); ;
+        rectApple.x += (vAppleSpace + 1) * rectApple.width * applesList.Count(n => n.GetComponent<CollectibleItem>().catched); ;
         return new Vector2(rectApple.x, rectApple.y);
     }
 
@@ -274,7 +274,7 @@ public class ScoreManager : MonoBehaviour {
         Rect rectApple = apple.GetGUIRect();
         // OrderBy puts false before true and Reverse flips that, so caught apples are drawn first:
         // full icons on the left, empty ones after, matching GetNextApplePosition.
-        foreach(GameObject appleGO in appelsList.OrderBy(n => n.GetComponent<CollectibleItem>().catched).Reverse())
+        foreach(GameObject appleGO in applesList.OrderBy(n => n.GetComponent<CollectibleItem>().catched).Reverse())
         {      
             if (appleGO.GetComponent<CollectibleItem>().catched)
             {

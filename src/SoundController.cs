@@ -51,9 +51,9 @@ public class SoundController : MonoBehaviour
                 // Playback restarts only when the scene's clip differs from the current one, so
                 // scenes that share a clip play on without a break. A scene with no entry leaves
                 // the current music as it is.
-                bool muted = audio.clip != musics[i].audio;
+                bool clipChanged = audio.clip != musics[i].audio;
                 audio.clip = musics[i].audio;
-                if(muted)
+                if(clipChanged)
                     audio.Play();
             }
         }

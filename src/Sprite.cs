@@ -194,13 +194,13 @@ public class Sprite : MonoBehaviour {
 
         DisplayMatrix = GUI.matrix;
 
-        Rect uvTunr;
+        Rect uvRect;
         // Droite
         if (direction == eDirection.Right)
         {
             // Facing right, u starts at the frame's left edge: frame 1 of 4 gives u 0.25 and width
             // 0.25.
-            uvTunr = new Rect((float)CurrentSpriteIdx / (float)spriteNumber, 
+            uvRect = new Rect((float)CurrentSpriteIdx / (float)spriteNumber, 
                         0.0f, 
                         ( (1.0f / (float)spriteNumber) * tile.x),
                         tile.y);
@@ -210,12 +210,12 @@ public class Sprite : MonoBehaviour {
         {
             // Facing left, u starts at the frame's right edge with a negative width, so frame 1 of
             // 4 samples from 0.5 back to 0.25 and draws the same frame mirrored.
-            uvTunr = new Rect((float)(CurrentSpriteIdx+1) / (float)spriteNumber,
+            uvRect = new Rect((float)(CurrentSpriteIdx+1) / (float)spriteNumber,
                         0.0f,
                         ((1.0f / (float)spriteNumber) * tile.x) * -1.0f,
                         tile.y);
         }
-        GUI.DrawTextureWithTexCoords(guiSpriteRect, spriteSheet, uvTunr);
+        GUI.DrawTextureWithTexCoords(guiSpriteRect, spriteSheet, uvRect);
         // Restores the matrix saved before rotation so later GUI drawing is not rotated.
         GUI.matrix = m;
         
