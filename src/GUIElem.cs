@@ -183,7 +183,7 @@ public class GUIElem {
             {
                 // A texture limit is the texture's pixel size over the parent's size (the screen's
                 // without a parent): a 64-pixel texture on an 800-pixel screen gives 0.08.
-                vSize.x = Mathf.Max(vSize.x, (float)texture.width / GetParentWidth());
+                vSize.x = Mathf.Max(vSize.x, texture.width / GetParentWidth());
             }
             else
             {
@@ -199,7 +199,7 @@ public class GUIElem {
         {
             if (min.y.useTextureLimit)
             {
-                vSize.y = Mathf.Max(vSize.y, (float)texture.height / GetParentHeight());
+                vSize.y = Mathf.Max(vSize.y, texture.height / GetParentHeight());
             }
             else
             {
@@ -217,7 +217,7 @@ public class GUIElem {
         {
             if (max.x.useTextureLimit)
             {
-                vSize.x = Mathf.Min(vSize.x, (float)texture.width / GetParentWidth());
+                vSize.x = Mathf.Min(vSize.x, texture.width / GetParentWidth());
             }
             else
             {
@@ -232,7 +232,7 @@ public class GUIElem {
         {
             if (max.y.useTextureLimit)
             {
-                vSize.y = Mathf.Min(vSize.y, (float)texture.height / GetParentHeight());
+                vSize.y = Mathf.Min(vSize.y, texture.height / GetParentHeight());
             }
             else
             {

@@ -52,10 +52,10 @@ public class ScoreManager : MonoBehaviour {
         /// </summary>
         public ScoreData(SerializationInfo info, StreamingContext ctxt)
         {
-            this.iVersion = (int)info.GetInt32("currentVersion");
-            this.iLevelIdx = (int)info.GetInt32("levelIdx");
-            this.nAppleGot = (int)info.GetInt32("nApple");
-            this.bUnlocked = (bool)info.GetBoolean("bUnlocked");
+            this.iVersion = info.GetInt32("currentVersion");
+            this.iLevelIdx = info.GetInt32("levelIdx");
+            this.nAppleGot = info.GetInt32("nApple");
+            this.bUnlocked = info.GetBoolean("bUnlocked");
         }
 
         public override string ToString()

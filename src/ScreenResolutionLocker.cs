@@ -9,7 +9,7 @@ public class ScreenResolutionLocker : MonoBehaviour
 	void Start()
 	{
 		float correctIdealWidth = Math.GetWidthFromRatio(Screen.height, resolution.x, resolution.y);
-		float d = correctIdealWidth / (float)Screen.width;
+		float d = correctIdealWidth / Screen.width;
 		float cameraSize = camera.orthographicSize;
 		camera.orthographicSize = cameraSize * d;
 
