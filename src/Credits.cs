@@ -32,7 +32,8 @@ public class Credits : MonoBehaviour
 
 	void DisplayNames()
 	{
-		Rect rect = creditsRect.GetGUIRect();
+		// Refreshes the parent rectangle that the names are laid out in.
+		creditsRect.GetGUIRect();
 
 		for(int i = 0 ; i < names.Length ; ++i)
 		{

@@ -57,10 +57,7 @@ public class ItemModifier : MonoBehaviour, IResettableItem {
 	private Texture2D CreateHighlight(Texture2D texture, Color color) {
 		int highlightSize = (int)((texture.width + texture.height) / 1000f * highlightEffectSize);
 		int highlightDistance = (int)(highlightSize * 7 / 8f);
-		Color selectionColor = color;
-		
-		
-		return Texture2DTools.Highlight(Texture2DTools.Tint(texture, selectionColor), color, highlightSize, highlightDistance, 0.2f);
+		return Texture2DTools.Highlight(Texture2DTools.Tint(texture, color), color, highlightSize, highlightDistance, 0.2f);
 	}
 	
 	private void SelectItem(GameObject obj) {

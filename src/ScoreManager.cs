@@ -265,7 +265,7 @@ public class ScoreManager : MonoBehaviour {
         // Shifts right one slot per caught apple, a slot being the apple width plus vAppleSpace
         // widths; width 32, vAppleSpace 0.25 and two caught give x + 80, the slot of the next
         // empty icon.
-        rectApple.x += (vAppleSpace + 1) * rectApple.width * applesList.Count(n => n.GetComponent<CollectibleItem>().catched); ;
+        rectApple.x += (vAppleSpace + 1) * rectApple.width * applesList.Count(n => n.GetComponent<CollectibleItem>().catched);
         return new Vector2(rectApple.x, rectApple.y);
     }
 

@@ -187,7 +187,6 @@ public class Sprite : MonoBehaviour {
         DisplayRect = guiSpriteRect;
 
         Matrix4x4 m = GUI.matrix;
-        Matrix4x4 rotationMatrix = m;
         // The angle is negated because the GUI y axis points down; the pivot is the sprite's
         // centre, so it turns in place.
         GUIUtility.RotateAroundPivot(-transform.rotation.eulerAngles.z, screenPoint);

@@ -52,8 +52,7 @@ public class Sweetband : MonoBehaviour {
             && Input.GetMouseButton(0) 
             && !IsMouseInSweetband())
         {
-            ItemDefLinks _item = itemDrag;
-            GameObject newItem = CreateItem(_item);
+            GameObject newItem = CreateItem(itemDrag);
             itemDrag = null;
 
             CloseSweetband();
@@ -224,7 +223,7 @@ public class Sweetband : MonoBehaviour {
     {
         Texture2D arrowTex = isUnfold ? arrowRight : arrowLeft;
         float arIconW = arrowTex.width - arrowMargin * 2;
-        float arIconH = LanreTec.Math.GetHeightFromRatio(arrowTex.width - arrowMargin * 2, arrowTex.width, arrowTex.height);
+        float arIconH = LanreTec.Math.GetHeightFromRatio(arIconW, arrowTex.width, arrowTex.height);
 
         GUI.DrawTexture(new Rect(folderAreaWidth / 2 - arIconW / 2, sweetbandArea.height / 2 - arIconH / 2, arIconW, arIconH), arrowTex);
 
@@ -241,7 +240,7 @@ public class Sweetband : MonoBehaviour {
         {
             dragSweetband = false;
             isFolding = true;
-            isUnfold = ((lastMousePosition.x < lastMousePosition2.x));
+            isUnfold = lastMousePosition.x < lastMousePosition2.x;
         }
 
         if (dragSweetband)

@@ -28,14 +28,14 @@ public static class Texture2DTools
 
         Texture2D newTexture = new Texture2D(texture.width, texture.height, texture.format, false);
         newTexture.SetPixels(
-            System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(texture.GetPixels(), delegate(Color n)
+            texture.GetPixels().Select(delegate(Color n)
             {
                 HSBColor colorhsb = HSBColor.FromColor(n);
                 // Only the hue changes; grey and black pixels have saturation 0, so ToColor
                 // ignores the hue and they stay as they were.
                 colorhsb.h = colorHSB.h;
                 return colorhsb.ToColor();
-            }))
+            }).ToArray()
         );
 
         newTexture.wrapMode = texture.wrapMode;
